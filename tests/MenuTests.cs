@@ -120,6 +120,8 @@ public class MenuTests : SceneTest
         Assert.Equal("http://fullversion.example/download", Application.openedURL);
     }
 
+    static float[] Gated() => new[] { Alpha("button_setup"), Alpha("button_throttlezeroselect"), Alpha("button_deadzone"), Alpha("button_mode_touch") };
+
     [Fact]
     public void InputSelectCyclesAndGatesTheControllerButtons()
     {
@@ -127,16 +129,16 @@ public class MenuTests : SceneTest
         Host.Run("ClickButton inputselect");
         Assert.Equal(1, PlayerPrefs.GetInt("keyboardinput"));
         Assert.Equal("Input:\r\nTouchscreen controls", Label("button_inputselect"));
-        Assert.Equal(new[] { 0f, 0f, 0f, 1f }, new[] { Alpha("button_setup"), Alpha("button_throttlezeroselect"), Alpha("button_deadzone"), Alpha("button_mode_touch") });
+        Assert.Equal(new[] { 0f, 0f, 0f, 1f }, Gated());
 
         Host.Run("ClickButton inputselect");
         Assert.Equal("Input: Keyboard\r\n(Not recommended)", Label("button_inputselect"));
-        Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { Alpha("button_setup"), Alpha("button_throttlezeroselect"), Alpha("button_deadzone"), Alpha("button_mode_touch") });
+        Assert.Equal(new[] { 0f, 0f, 0f, 0f }, Gated());
 
         Host.Run("ClickButton inputselect");
         Assert.Equal(0, PlayerPrefs.GetInt("keyboardinput"));
         Assert.Equal("Input:\r\nUSB Controller", Label("button_inputselect"));
-        Assert.Equal(new[] { 1f, 1f, 1f, 0f }, new[] { Alpha("button_setup"), Alpha("button_throttlezeroselect"), Alpha("button_deadzone"), Alpha("button_mode_touch") });
+        Assert.Equal(new[] { 1f, 1f, 1f, 0f }, Gated());
     }
 
     [Theory]
