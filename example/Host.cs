@@ -143,7 +143,7 @@ public static class Host
             if (o.GetComponent<Image>() != null)
                 o.GetComponent<Image>().sprite = new Sprite { name = name };
             if (child != null)
-                ((Text)new GameObject(child).AddComponent(typeof(Text))).transform.SetParent(o.transform);
+                new GameObject(child).AddComponent(typeof(Text)).transform.SetParent(o.transform);
         }
     }
 

@@ -132,15 +132,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width, height;
-        public static bool fullScreen;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
+        // Never reached: the menu's counter does not pass 100, so lowrez and highrez do nothing.
+        public static void SetResolution(int width, int height, bool fullscreen) { }
     }
 
     public static class Application
